@@ -54,8 +54,7 @@ namespace ClientDemo {
         public static bool DeleteSession(int gmId) {
             try
             {
-				HttpUtil.Get(string.Format(DELETE_SESSION, gmId), false);
-				return true;
+				return HttpUtil.Get(string.Format(DELETE_SESSION, gmId), false) != null;
             } catch {
                 return false;
             }
@@ -81,8 +80,7 @@ namespace ClientDemo {
 			try
 			{
 				// The bool is formatted as "True" or "False" in the query string.
-				HttpUtil.Get(string.Format(MODEL_CHANGE_URL, gmId, visitModel), false);
-				return true;
+				return HttpUtil.Get(string.Format(MODEL_CHANGE_URL, gmId, visitModel), false) != null;
 			} catch {
 				return false;
 			}
@@ -99,9 +97,13 @@ namespace ClientDemo {
 				if(needResult) {
 					Stream resStream = Response.GetResponseStream();
 					StreamReader resSr = new StreamReader(resStream, Encoding.GetEncoding("utf-8"));
-					string resResult = resSr.ReadToEnd();
-					resSr.Close();
-					resStream.Close();
+					string resResult;
+					try {
+						resResult = resSr.ReadToEnd();
+					} finally {
+						resSr.Close();
+						resStream.Close();
+					}
 					return resResult;
 				} else {
 					Response.Close();

@@ -58,12 +58,18 @@ namespace ClientDemo.Tests {
 
 		[Fact]
 		public void ChangeModelSendsTheModel() {
-			Assert.Equal("/control/model/change?gmId=7&visitModel=True", Serve("", () => CloudHttp.ChangeModel(7, true)));
+			bool ok = false;
+			Assert.Equal("/control/model/change?gmId=7&visitModel=True", Serve("", () => ok = CloudHttp.ChangeModel(7, true)));
+			Assert.True(ok);
+			Assert.False(CloudHttp.ChangeModel(7, true));
 		}
 
 		[Fact]
 		public void DeleteSessionSendsTheDevice() {
-			Assert.Equal("/control/session/delete?gmId=7", Serve("", () => CloudHttp.DeleteSession(7)));
+			bool ok = false;
+			Assert.Equal("/control/session/delete?gmId=7", Serve("", () => ok = CloudHttp.DeleteSession(7)));
+			Assert.True(ok);
+			Assert.False(CloudHttp.DeleteSession(7));
 		}
 
 		[Fact]
