@@ -22,7 +22,7 @@ namespace ClientDemo {
 
 		private static string MODEL_CHANGE_URL   = Mainframe.CLOUD_URL + "/control/model/change?gmId={0}&visitModel={1}";
 
-		private static string DELETE_SESSION     = Mainframe.CLOUD_URL + "/control/session/delete?gmId={0}";
+		private static string DELETE_SESSION_URL = Mainframe.CLOUD_URL + "/control/session/delete?gmId={0}";
 
 		public static bool UpdateSesssion(String loginAddr, String desktopSession, int gmId, String soundSession = "") {
 			// Both strings must be non-null. If either is empty, no request is sent and false is
@@ -54,7 +54,7 @@ namespace ClientDemo {
         public static bool DeleteSession(int gmId) {
             try
             {
-				return HttpUtil.Get(string.Format(DELETE_SESSION, gmId), false) != null;
+				return HttpUtil.Get(string.Format(DELETE_SESSION_URL, gmId), false) != null;
             } catch {
                 return false;
             }
